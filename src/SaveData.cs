@@ -64,14 +64,14 @@ public class SaveData
 	/// <returns></returns>
 	public int SuggestedStage()
 	{
-		int stage = 1;
+		int stage = 0;
 		foreach(var highscore in mHighScores){
 			if(highscore.Value > 0){
 				stage = Mathf.Max(stage,highscore.Key);
 			}
 		}
 		// Example: if the highest stage with a positive score is 7, this returns 8; with no such
-		// stage it returns 2; it never exceeds 54.
+		// stage it returns 1; it never exceeds 54.
 		return Mathf.Clamp(stage + 1,1,54);
 	}
 
@@ -180,9 +180,10 @@ public class SaveData
 	{
 		if (value == null) return new int[0];
 
+		// "3_1_" splits into "3", "1" and an empty last part, so there is one value fewer than parts.
 		var strs = value.Split('_');
-		var ret = new int[strs.Length];
-		for (int i = 0; i < 10; i++)
+		var ret = new int[strs.Length - 1];
+		for (int i = 0; i < ret.Length; i++)
 		{
 			ret[i] = int.Parse(strs[i]);
 		}

@@ -29,11 +29,11 @@ class SearchingAnswer
         {
             for (int j = 0; j < 10; j++)
             {
-                // Values above 100 mark slots that never swap; break skips the rest of the row, so
-                // a fixed slot in column j also hides every later j for that i.
+                // Values above 100 mark slots that never swap; only this pair is skipped, so the
+                // swaps right of a fixed slot are still tried.
                 if (mPlates[i] > 100 || mPlates[j] > 100)
                 {
-                    break;
+                    continue;
                 }
 
                 int[] test = new int[10];

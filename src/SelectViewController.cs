@@ -192,7 +192,7 @@ public class SelectViewController : MonoBehaviour
                 mHelpView = obj.GetComponent<HelpViewController>();
                 // Closing the overlay runs Deploy again. Now that the flag is set, that pass
                 // removes the overlay and restores input to this layer.
-                mHelpView.Deploy( () => { Deploy( stage ); }, isFirst : true );
+                mHelpView.Deploy( () => { Deploy( stage ); }, background : true );
             }, 1.0F );
         }
         else

@@ -13,7 +13,7 @@ class StageData {
 	public List<Item> items;
 
 	public StageData(int[] plates, int[] answerPlates, int minHandCount,
-	                 Vector2 presonerSpeed, float delay, List<Item> items) {
+	                 Vector2 presonerSpeed, float delay, List<Item> items = null) {
 		this.plates = plates;
 		this.answerPlates = answerPlates;
 		this.minHandCount = minHandCount;
