@@ -10,6 +10,7 @@ namespace UnityEngine
 
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
+            Debug.Log("Social: nobody is signed in, score " + score + " for " + board + " not reported");
             callback(false);
         }
 
@@ -32,6 +33,7 @@ namespace UnityEngine
 
             public void Authenticate(Action<bool> callback)
             {
+                Debug.Log("Social: sign-in refused");
                 callback(false);
             }
         }
