@@ -35,6 +35,31 @@ static class Play
     }
 
     /// <summary>
+    /// A preferences file holding a save with these high scores (stage, stars) and histories, the
+    /// first-time help already seen.
+    /// </summary>
+    public static string Saved(int unlocked, (int stage, int stars)[] scores, params (int stage, int[] plates)[] histories)
+    {
+        string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+        string json = "{\"scores\":{" + string.Join(",", scores.Select(s => "\"" + s.stage + "\":" + s.stars)) +
+            "},\"unlockedStage\":" + unlocked + ",\"histories\":{" +
+            string.Join(",", histories.Select(h => "\"" + h.stage + "\":\"" + string.Join("", h.plates.Select(p => p + "_")) + "\"")) +
+            "},\"handCounts\":{}}";
+        File.WriteAllText(prefs, "saveData\t" + json + "\nfinishedTutorial\t1\n");
+        return prefs;
+    }
+
+    /// <summary>
+    /// Opens the stage from the stage select and waits until its plates can be rearranged.
+    /// </summary>
+    public static string Stage(int stage, string prefs = null)
+    {
+        prefs = Title(prefs ?? Saved(54, new (int, int)[0]));
+        Lines("tap Start", "wait 1", "tap Stage" + stage, "wait 3");
+        return prefs;
+    }
+
+    /// <summary>
     /// Runs device lines and returns what was printed, line by line.
     /// </summary>
     public static List<string> Lines(params string[] lines)

@@ -6,16 +6,9 @@ using Xunit;
 
 public class TitleTests
 {
-    /// <summary>
-    /// A preferences file holding a save with these high scores (stage, stars) and 26 stages unlocked.
-    /// </summary>
-    static string Saved(bool finishedTutorial, params (int stage, int stars)[] scores)
+    static string Saved(params (int stage, int stars)[] scores)
     {
-        string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + System.Guid.NewGuid() + ".txt");
-        string json = "{\"scores\":{" + string.Join(",", scores.Select(s => "\"" + s.stage + "\":" + s.stars)) +
-            "},\"unlockedStage\":26,\"histories\":{},\"handCounts\":{}}";
-        File.WriteAllText(prefs, "saveData\t" + json + "\nfinishedTutorial\t" + (finishedTutorial ? "1" : "0") + "\n");
-        return prefs;
+        return Play.Saved(26, scores);
     }
 
     static int HelpPage()
@@ -27,7 +20,7 @@ public class TitleTests
     [Fact]
     public void StartShowsTheSplashThenLoadsTheSaveAndShowsTheTopView()
     {
-        Play.Start(Saved(true, (1, 3)));
+        Play.Start(Saved((1, 3)));
         Assert.DoesNotContain("button Start", Play.Lines("wait 1", "show"));
 
         var screen = Play.Lines("wait 4", "show");
@@ -84,7 +77,7 @@ public class TitleTests
     [Fact]
     public void StageSelectShowsPagesStarsAndLockedStages()
     {
-        Play.Title(Saved(true, (1, 3), (2, 1), (10, 2)));
+        Play.Title(Saved((1, 3), (2, 1), (10, 2)));
         var screen = Play.Lines("tap Start", "wait 1", "show");
 
         Assert.Contains("button Stage26", screen);
@@ -128,7 +121,7 @@ public class TitleTests
     [Fact]
     public void ScoreLabelsShowTheTotalAndTheMaximum()
     {
-        Play.Title(Saved(true, (1, 3), (2, 1), (10, 2)));
+        Play.Title(Saved((1, 3), (2, 1), (10, 2)));
         var digits = Play.Show().Where(l => l.StartsWith("sprite Digit")).Select(l => l.Split(' ')[2]);
 
         Assert.Equal(new[] { "score_0", "score_0", "score_6", "score_1", "score_6", "score_2" }, digits);
@@ -137,7 +130,7 @@ public class TitleTests
     [Fact]
     public void SocialSignsInAfterASecondAndShowsItsScreens()
     {
-        Play.Start(Saved(true, (1, 3)));
+        Play.Start(Saved((1, 3)));
         while (Object.FindObjectOfType<TitleController>() == null)
         {
             Assert.Empty(Play.Lines("wait 0.1"));
