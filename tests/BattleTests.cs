@@ -223,3 +223,22 @@ public class BattleTests
         Assert.Contains("button Start", Play.Show());
     }
 }
+
+public class MessageTests
+{
+    [Fact]
+    public void MessageTellsTheStarsOrTheFailure()
+    {
+        Play.Stage(3);
+        Play.Lines("tap Go", "wait 4.2", "touch Presoner Ball", "wait 0.1");
+        var label = Build.Add<GUIText>(Build.Object("Message"));
+        var message = Build.Add<Message>(label.gameObject, "label", label);
+
+        message.ShowClear();
+        Assert.Equal("Clear!: ☆×3", label.text);
+        message.ShowGameover();
+        Assert.Equal("Failed!", label.text);
+        message.Hide();
+        Assert.Equal("", label.text);
+    }
+}
