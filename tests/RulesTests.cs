@@ -157,6 +157,7 @@ public class DebugModeTests
     {
         Play.Start();
         Application.LoadLevelAdditiveAsync("Battle");
+        Host.Frame();
         var (manager, state) = HiddenStage();
         manager.isAnswer = true;
         state.isAutorun = true;
@@ -167,6 +168,7 @@ public class DebugModeTests
         Scenes.Setup();
         Application.LoadLevel("Battle");
         Application.LoadLevelAdditiveAsync("Main");
+        Host.Frame();
         Game.Create();
         (manager, state) = HiddenStage();
         manager.isAnswer = true;

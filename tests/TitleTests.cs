@@ -167,4 +167,21 @@ public class TitleTests
         Play.Lines("tap Sound");
         Assert.Equal(1f, AudioListener.volume);
     }
+
+    [Fact]
+    public void WipeCoversEachSwitchAndHidesWhenItsClipEnds()
+    {
+        Play.Title(Saved());
+        var wipeBase = GameObject.Find("WipeView").transform.Find("Base").gameObject;
+        Assert.False(wipeBase.activeSelf);
+
+        Play.Lines("tap Start", "wait 1", "tap Stage3", "wait 0.2");
+        Assert.True(wipeBase.activeSelf);
+        Assert.True(GameObject.Find("WipeView").transform.Find("WipeCamera").gameObject.activeSelf);
+        Assert.NotNull(wipeBase.GetComponent<MeshRenderer>().material.mainTexture);
+
+        Play.Lines("wait 0.5");
+        Assert.False(wipeBase.activeSelf);
+        Assert.Null(wipeBase.GetComponent<MeshRenderer>().material.mainTexture);
+    }
 }

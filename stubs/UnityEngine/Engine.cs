@@ -15,6 +15,7 @@ namespace UnityEngine
         internal static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static readonly List<KeyValuePair<string, Object>> assets = new List<KeyValuePair<string, Object>>();
+        internal static readonly List<KeyValuePair<string, AsyncOperation>> loads = new List<KeyValuePair<string, AsyncOperation>>();
         internal static int building;
         static long serial;
         static long buildSerial;
@@ -497,6 +498,12 @@ namespace UnityEngine
             Time.unscaledDeltaTime = frameTime;
             Time.delta = frameTime * Time.timeScale;
             Time.time += Time.delta;
+            foreach (var load in loads.ToArray())
+            {
+                loads.Remove(load);
+                Build(scenes[load.Key]);
+                load.Value.isDone = true;
+            }
             Input.BeginFrame();
             Time.fixedPending += Time.delta;
             while (Time.fixedPending >= Time.fixedDeltaTime - 1e-5f)
@@ -532,6 +539,7 @@ namespace UnityEngine
             objects.Clear();
             coroutines.Clear();
             destroys.Clear();
+            loads.Clear();
             scenes.Clear();
             assets.Clear();
             building = 0;

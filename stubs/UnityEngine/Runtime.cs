@@ -145,10 +145,14 @@ namespace UnityEngine
             Engine.Build(Engine.scenes[name]);
         }
 
+        /// <summary>
+        /// The scene is added at the start of the next frame.
+        /// </summary>
         public static AsyncOperation LoadLevelAdditiveAsync(string name)
         {
-            Engine.Build(Engine.scenes[name]);
-            return new AsyncOperation { isDone = true };
+            var operation = new AsyncOperation();
+            Engine.loads.Add(new KeyValuePair<string, AsyncOperation>(name, operation));
+            return operation;
         }
 
         public static void Quit()
