@@ -90,12 +90,7 @@ public static partial class Scenes
         var controller = Build.Add<HelpViewController>(view);
         // Shown only when the help overlays the stage select.
         Build.Sprite(view, "Background", "help_background");
-        var scroll = Build.Object("ScrollView", view);
-        Build.Add<UIScrollView>(scroll);
-        Build.Add<UIPanel>(scroll, "clipping", UIDrawCall.Clipping.SoftClip);
-        var grid = Build.Object("Grid", scroll);
-        Build.Add<UIGrid>(grid, "cellWidth", PageWidth);
-        Build.Add<UICenterOnChild>(grid);
+        var grid = Pages(view, controller);
         for (int i = 1; i <= HelpPages; i++)
         {
             var page = Build.Object("Page" + i, grid, (i - 1) * PageWidth);
@@ -104,9 +99,6 @@ public static partial class Scenes
         }
         // Contents fills the pages' sprites when it starts.
         Build.Add<Contents>(grid);
-        Build.Button(view, "Next", controller, "OnTapNextPage");
-        Build.Button(view, "Previous", controller, "OnTapPreviousPage");
-        Build.Button(view, "Cancel", controller, "OnTapCancel");
         return view;
     }
 
@@ -117,17 +109,27 @@ public static partial class Scenes
             "StageButtonPrfab", StageButton(),
             "PageButtonPrefab", PageButton(),
             "HelpViewPrefab", help);
+        // The controller builds the pages under the grid when it wakes.
+        Pages(view, controller);
+        return view;
+    }
+
+    /// <summary>
+    /// A scroll view whose grid centres one page a screen wide, and the Next, Previous and Cancel
+    /// buttons; gives the grid.
+    /// </summary>
+    static GameObject Pages(GameObject view, MonoBehaviour controller)
+    {
         var scroll = Build.Object("ScrollView", view);
         Build.Add<UIScrollView>(scroll);
         Build.Add<UIPanel>(scroll, "clipping", UIDrawCall.Clipping.SoftClip);
-        // The controller builds the pages under the grid when it wakes.
         var grid = Build.Object("Grid", scroll);
         Build.Add<UIGrid>(grid, "cellWidth", PageWidth);
         Build.Add<UICenterOnChild>(grid);
         Build.Button(view, "Next", controller, "OnTapNextPage");
         Build.Button(view, "Previous", controller, "OnTapPreviousPage");
         Build.Button(view, "Cancel", controller, "OnTapCancel");
-        return view;
+        return grid;
     }
 
     /// <summary>

@@ -26,6 +26,15 @@ public class BattleTests
         Play.Lines("touch Presoner Ball", "wait 0.1");
     }
 
+    /// <summary>
+    /// A hand's angle about z, in degrees from 0 to 360.
+    /// </summary>
+    static float Angle(string hand)
+    {
+        var q = GameObject.Find(hand).transform.rotation;
+        return (float)((2 * System.Math.Atan2(q.z, q.w) * 180 / System.Math.PI + 360) % 360);
+    }
+
     static string[] Stars()
     {
         return Play.Show().Where(l => l.StartsWith("sprite Star")).ToArray();
@@ -46,7 +55,7 @@ public class BattleTests
         Assert.NotNull(GameObject.Find("Ball"));
         Assert.NotNull(GameObject.Find("Presoner"));
         Assert.Equal(0.5f, GameObject.Find("Goal").transform.position.y, 3);
-        Assert.Equal(193f, GameObject.Find("LongHand").transform.eulerAngles.z, 1);
+        Assert.Equal(193f, Angle("LongHand"), 1);
         Play.Lines("wait 2");
         Assert.Null(GameObject.Find("Opening"));
     }
@@ -75,7 +84,7 @@ public class BattleTests
         Play.Lines("tap Go", "wait 3.5");
         Assert.Equal(State.Go, (State)Current.state);
         Assert.True(GameObject.Find("Wall").GetComponent<Collider2D>().enabled);
-        Assert.Equal(Current.GetRestDelay() * 40 + 45, GameObject.Find("LongHand").transform.eulerAngles.z, 0);
+        Assert.Equal(Current.GetRestDelay() * 40 + 45, Angle("LongHand"), 0);
 
         Play.Lines("wait 0.3");
         Assert.Equal(State.Going, (State)Current.state);

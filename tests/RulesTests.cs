@@ -4,9 +4,12 @@ using Xunit;
 
 public class RulesTests
 {
+    /// <summary>
+    /// A selected plate's marker has faded to the selected colour, which has no blue.
+    /// </summary>
     static bool Selected(int slot)
     {
-        return PlateManager.Instance.PlacedPlates[slot].GetComponentInChildren<SpriteRenderer>().material.GetFloat("_Enabled") == 1;
+        return PlateManager.Instance.PlacedPlates[slot].GetComponentInChildren<SpriteRenderer>().material.color.b == 0;
     }
 
     [Fact]

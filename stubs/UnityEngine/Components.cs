@@ -74,11 +74,6 @@ namespace UnityEngine
         {
             floats[name] = value;
         }
-
-        public float GetFloat(string name)
-        {
-            return floats.TryGetValue(name, out var value) ? value : 0f;
-        }
     }
 
     public class Renderer : Behaviour
@@ -323,8 +318,6 @@ namespace UnityEngine
     public sealed class Collision2D
     {
         public GameObject gameObject { get; internal set; }
-        public Collider2D collider { get; internal set; }
-        public Transform transform { get { return gameObject.transform; } }
     }
 
     public static class Physics2D
@@ -418,7 +411,7 @@ namespace UnityEngine
             }
             else
             {
-                to.SendMessage("OnCollision" + phase + "2D", new Collision2D { gameObject = other, collider = theirs },
+                to.SendMessage("OnCollision" + phase + "2D", new Collision2D { gameObject = other },
                     SendMessageOptions.DontRequireReceiver);
             }
         }

@@ -76,13 +76,8 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            return Engine.ActiveObjects().SelectMany(g => g.components)
-                .FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+            return Engine.ActiveObjects().SelectMany(g => g.components).OfType<T>()
+                .FirstOrDefault(c => !c.destroyed);
         }
     }
 
@@ -285,20 +280,9 @@ namespace UnityEngine
             set { gameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObject.tag; }
-            set { gameObject.tag = value; }
-        }
-
         public Rigidbody2D rigidbody2D
         {
             get { return GetComponent<Rigidbody2D>(); }
-        }
-
-        public Renderer renderer
-        {
-            get { return GetComponent<Renderer>(); }
         }
 
         public Camera camera
@@ -324,19 +308,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return gameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var found = t.gameObject.GetComponent<T>();
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return default(T);
         }
 
         public void SendMessage(string methodName, object value = null,

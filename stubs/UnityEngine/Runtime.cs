@@ -19,7 +19,7 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float fixedTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static int frameCount { get; internal set; }
+        internal static int frameCount;
 
         /// <summary>
         /// Inside a fixed step it reads the fixed step, as in Unity.
@@ -42,11 +42,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
-        Backspace,
-        Return,
         Escape,
-        Space,
         Home,
         Menu
     }
