@@ -5,7 +5,7 @@ using GameKit;
 
 /// <summary>
 /// Reads a JSON string back as a TimeSliceTask request: objects as Dictionary&lt;string, object&gt;,
-/// arrays as List&lt;object&gt;, whole numbers as long, other numbers as double.
+/// whole numbers as long and strings as string, which is all the save data holds.
 /// </summary>
 public class DeSerializeRequestJSON : TimeSliceTaskRequest
 {
@@ -44,26 +44,10 @@ public class DeSerializeRequestJSON : TimeSliceTaskRequest
 				dictionary[property.Name] = ToObject(property.Value);
 			}
 			return dictionary;
-		case JsonValueKind.Array:
-			var list = new List<object>();
-			foreach (JsonElement item in element.EnumerateArray())
-			{
-				list.Add(ToObject(item));
-			}
-			return list;
 		case JsonValueKind.String:
 			return element.GetString();
 		case JsonValueKind.Number:
-			long number;
-			if (element.TryGetInt64(out number))
-			{
-				return number;
-			}
-			return element.GetDouble();
-		case JsonValueKind.True:
-			return true;
-		case JsonValueKind.False:
-			return false;
+			return element.GetInt64();
 		default:
 			return null;
 		}

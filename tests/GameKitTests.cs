@@ -204,7 +204,7 @@ public class GameKitUITests
     {
         Play.Start();
         var prefab = Host.NewPrefab("Dialog");
-        var message = Build.Label(prefab, "Message", "");
+        var message = Build.Add<UILabel>(Build.Object("Message", prefab));
         var ok = Build.Button(prefab, "OK", null, null);
         var cancel = Build.Button(prefab, "Cancel", null, null);
         Build.Add<GKUIDialog>(prefab, "Message", message, "Button1", ok, "Button2", cancel);
