@@ -81,6 +81,7 @@ public class MortalObjectManager : MonoBehaviour
         }
 
         instance.mObjects.Clear();
+        instance.mIteratorIndex = 0;
     }
 
 }

@@ -24,7 +24,9 @@ public static partial class Scenes
         var rootView = Build.Object("RootView", battle);
         Build.Set(controller, "rootView", rootView);
 
+        // The 2D camera stands back from the field, as Unity places it.
         var mainCamera = Build.Object("MainCamera", rootView);
+        mainCamera.transform.localPosition = new Vector3(0, 0, -10);
         mainCamera.tag = "MainCamera";
         Build.Add<Camera>(mainCamera);
         var uiCamera = Build.Object("UICamera", rootView);
@@ -115,11 +117,16 @@ public static partial class Scenes
         Build.Add<PlateManager>(Build.Object("Plates", stage));
         Build.Add<ItemManager>(Build.Object("Items", stage));
 
+        // The step the mouse starts on, left of plate 0 and under the mouse.
+        Build.Add<BoxCollider2D>(Build.Object("Start2", stage, -1), "size", Vector2.one);
+
         var goal = Build.Object("Goal", stage, 10.5f);
         Build.Add<Goal>(goal);
         Build.Add<BoxCollider2D>(goal, "size", new Vector2(1, 2));
+        Build.Add<SpriteRenderer>(goal, "sprite", new Sprite { name = "goal" });
 
         var stopper = Build.Object("Stopper", stage, -0.3f, 6.5f);
+        Build.Add<SpriteRenderer>(stopper, "sprite", new Sprite { name = "stopper" });
         Build.Add<BoxCollider2D>(Build.Object("Wall", stopper), "size", new Vector2(0.2f, 1));
         var stopperScript = Build.Add<Stopper>(stopper);
 
@@ -206,7 +213,7 @@ public static partial class Scenes
 
     /// <summary>
     /// A plate: its id (fixed above 100), the 1 x 1 collider child named Plate that taps and the
-    /// mouse's sensors find, and the marker that lights while it is selected.
+    /// mouse's sensors find, and the marker, named for the plate, that lights while it is selected.
     /// </summary>
     static GameObject PlatePrefab(int id)
     {
@@ -215,7 +222,7 @@ public static partial class Scenes
         var body = Build.Object("Plate", plate);
         Build.Add<BoxCollider2D>(body, "size", Vector2.one);
         Build.Add<PlateSensor>(body, "plate", script);
-        Build.Add<SpriteRenderer>(Build.Object("Marker", plate));
+        Build.Add<SpriteRenderer>(Build.Object("Marker", plate), "sprite", new Sprite { name = "plate_" + id });
         return plate;
     }
 
@@ -228,6 +235,7 @@ public static partial class Scenes
         ball.transform.localPosition = new Vector3(-1, 6.5f, 0);
         Build.Add<Rigidbody2D>(ball);
         Build.Add<BoxCollider2D>(ball, "size", new Vector2(0.8f, 0.8f));
+        Build.Add<SpriteRenderer>(ball, "sprite", new Sprite { name = "ball" });
         var tail = Build.Object("Tail", ball, -0.5f);
         Build.Add<Rigidbody2D>(tail);
         var body = Build.Object("Body", ball);
@@ -239,7 +247,8 @@ public static partial class Scenes
     }
 
     /// <summary>
-    /// The mouse, left of the plates, with its right and upper sensors.
+    /// The mouse, left of the plates, with its right and upper sensors and the trigger Around, a
+    /// little larger than its box, that marks the plates it meets.
     /// </summary>
     static GameObject PresonerPrefab()
     {
@@ -247,6 +256,8 @@ public static partial class Scenes
         presoner.transform.localPosition = new Vector3(-1, 1, 0);
         Build.Add<Rigidbody2D>(presoner);
         Build.Add<BoxCollider2D>(presoner, "size", new Vector2(0.6f, 0.4f));
+        Build.Add<SpriteRenderer>(presoner, "sprite", new Sprite { name = "presoner" });
+        Build.Add<BoxCollider2D>(Build.Object("Around", presoner), "isTrigger", true, "size", new Vector2(0.8f, 0.6f));
         var animator = Build.Animator(presoner);
         animator.AddClip("Presoner.Idle", 1f);
         animator.AddClip("Presoner.Run", 1f);
@@ -271,7 +282,7 @@ public static partial class Scenes
     {
         var bom = Host.NewPrefab("Bom");
         var script = Build.Add<Bom>(bom);
-        var renderer = Build.Add<SpriteRenderer>(bom);
+        var renderer = Build.Add<SpriteRenderer>(bom, "sprite", new Sprite { name = "bom" });
         Build.Add<BoxCollider2D>(bom, "isTrigger", true);
         var effect = Build.Object("Effect", bom);
         Build.Animator(effect).AddClip("Bom.Bomb", 0.5f);
@@ -287,7 +298,7 @@ public static partial class Scenes
         Build.Add<Rigidbody2D>(spring);
         Build.Add<BoxCollider2D>(spring, "size", new Vector2(0.8f, 0.5f));
         var coil = Build.Object("SpringObject", spring);
-        Build.Add<SpriteRenderer>(coil);
+        Build.Add<SpriteRenderer>(coil, "sprite", new Sprite { name = "spring" });
         Build.Set(script, "springObject", coil);
         return spring;
     }
@@ -299,6 +310,7 @@ public static partial class Scenes
         var animator = Build.Animator(cheese);
         animator.AddClip("Cheese.Eat", 1f, (0.1f, "OnVite"));
         Build.Add<BoxCollider2D>(cheese, "isTrigger", true);
+        Build.Add<SpriteRenderer>(cheese, "sprite", new Sprite { name = "cheese" });
         Build.Set(script, "animator", animator);
         Build.Set(script, "delayLabel", Build.Number<ScoreLabelController>(cheese, "DelayLabel", 1, "delay_"));
         return cheese;
@@ -310,6 +322,7 @@ public static partial class Scenes
         Build.Add<Killer>(killer);
         Build.Add<Rigidbody2D>(killer, "gravityScale", 0f);
         Build.Add<BoxCollider2D>(killer);
+        Build.Add<SpriteRenderer>(killer, "sprite", new Sprite { name = "killer" });
         return killer;
     }
 
@@ -317,10 +330,13 @@ public static partial class Scenes
     {
         var jack = Host.NewPrefab("Jack");
         Build.Add<Jack>(jack);
+        // The body rises 0.34 on the up stroke and comes back down on the down stroke.
+        var up = new Vector3(0, 0.34f, 0);
         Build.Animator(jack).AddClip("Jack.Work", 2f,
-            (0.2f, "OnBeganWorkUp"), (0.7f, "OnFinishedWorkUp"), (1.2f, "OnBeganWorkDown"), (1.7f, "OnFinishedWorkDown"));
-        Build.Add<SpriteRenderer>(Build.Object("Body", jack));
-        Build.Add<SpriteRenderer>(Build.Object("Arm", jack), "sortingOrder", 1);
+            (0.2f, "OnBeganWorkUp"), (0.7f, "OnFinishedWorkUp"), (1.2f, "OnBeganWorkDown"), (1.7f, "OnFinishedWorkDown"))
+            .Key("Body", false, 0.2f, Vector3.zero, 0.7f, up).Key("Body", false, 1.2f, up, 1.7f, Vector3.zero);
+        Build.Add<SpriteRenderer>(Build.Object("Body", jack), "sprite", new Sprite { name = "jack_body" });
+        Build.Add<SpriteRenderer>(Build.Object("Arm", jack), "sprite", new Sprite { name = "jack_arm" }, "sortingOrder", 1);
         return jack;
     }
 

@@ -1,10 +1,11 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
 /// One device line, one frame unless said: wait S, tap NAME, key NAME, press/drag/release X Y,
-/// touch/part A B, show.
+/// touch/part A B (or NAME X Y: with the first enabled collider at that world point), show.
 /// </summary>
 public static class Device
 {
@@ -44,10 +45,11 @@ public static class Device
             case "touch":
             case "part":
                 var a = GameObject.Find(words[1]);
-                var b = GameObject.Find(words[2]);
+                var b = words.Length > 3 ? Physics2D.OverlapAreaAll(Point(words, 2), Point(words, 2))
+                    .Select(c => c.gameObject).FirstOrDefault() : GameObject.Find(words[2]);
                 if (a == null || b == null)
                 {
-                    Console.WriteLine("no object " + (a == null ? words[1] : words[2]));
+                    Console.WriteLine("no object " + (a == null ? words[1] : string.Join(" ", words.Skip(2))));
                 }
                 else if (words[0] == "touch")
                 {
@@ -73,8 +75,8 @@ public static class Device
         return float.Parse(word, CultureInfo.InvariantCulture);
     }
 
-    static Vector3 Point(string[] words)
+    static Vector3 Point(string[] words, int at = 1)
     {
-        return new Vector3(Number(words[1]), Number(words[2]), 0);
+        return new Vector3(Number(words[at]), Number(words[at + 1]), 0);
     }
 }

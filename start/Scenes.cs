@@ -59,7 +59,7 @@ public static partial class Scenes
 
         var wipe = Build.Object("WipeView");
         var wipeBase = Build.Object("Base", wipe);
-        Build.Animator(wipeBase).AddClip("Wipe", 0.5f);
+        Build.Animator(wipeBase, "Wipe").AddClip("Wipe", 0.5f);
         Build.Add<MeshRenderer>(wipeBase);
         wipeBase.SetActive(false);
         var wipeCamera = Build.Object("WipeCamera", wipe);
@@ -102,6 +102,7 @@ public static partial class Scenes
         var logo = Build.Object("Logo", root);
         Build.Animator(logo, "Logo").AddClip("Logo", 2f, (2f, "OnFinishSlpash"));
         Build.Add<Logo>(logo);
+        Build.Add<SpriteRenderer>(logo, "sprite", new Sprite { name = "logo" });
         Host.RegisterAsset("Splash/SplashRoot", root);
     }
 }

@@ -161,9 +161,10 @@ public static partial class Scenes
     {
         var view = ViewPrefab("QuitConfirmView", QuitLayer);
         var controller = Build.Add<QuitConfirmViewController>(view);
+        // Opening scales the prompt up from nothing, closing scales it back down.
         var animator = Build.Animator(view);
-        animator.AddClip("open", 0.3f);
-        animator.AddClip("close", 0.3f);
+        animator.AddClip("open", 0.3f).Key("", true, 0f, Vector3.zero, 0.3f, Vector3.one);
+        animator.AddClip("close", 0.3f).Key("", true, 0f, Vector3.one, 0.3f, Vector3.zero);
         Build.Sprite(view, "Dialog", "quit_dialog");
         Build.Button(view, "Cancel", controller, "OnTapCancel");
         Build.Button(view, "Quit", controller, "OnTapQuit");

@@ -78,6 +78,22 @@ public class BattleTests
     }
 
     [Fact]
+    public void MouseClimbsOnlyAPlateHigherThanTheOneItStandsOn()
+    {
+        // Stage 1: plate 13 in slot 4, plates 9 elsewhere.
+        Play.Stage(1);
+        var mouse = GameObject.Find("Presoner").GetComponent<Rigidbody2D>();
+        Assert.Empty(Play.Lines("tap Go", "wait 1", "touch Right Start2", "wait 0.1", "touch Right 0 0", "wait 0.1"));
+        var running = mouse.velocity;
+        Assert.Equal(StageManager.Instance.GetPresonerSpeed().x, running.x);
+
+        Play.Lines("touch Up 1 0", "wait 0.1");
+        Assert.Equal(running, mouse.velocity);
+        Play.Lines("touch Up 4 0", "wait 0.1");
+        Assert.Equal(new Vector2(0.2f, StageManager.Instance.GetPresonerSpeed().y), mouse.velocity);
+    }
+
+    [Fact]
     public void GoRunsTheClockAndReleasesTheBallAfterTheDelay()
     {
         Play.Stage(3);

@@ -190,10 +190,15 @@ public class GameKitTests
         Assert.True(clone == null);
         Assert.True(other != null);
 
+        // Its walk through the list starts again after a release.
         MortalObjectManager.Add(other);
+        MortalObjectManager.Add(Build.Object("A"));
+        MortalObjectManager.Add(Build.Object("B"));
+        Host.Frame();
         MortalObjectManager.Release();
         Host.Frame();
         Assert.True(other == null);
+        Assert.Empty(Host.Exceptions);
     }
 }
 

@@ -50,12 +50,12 @@ static class Play
     }
 
     /// <summary>
-    /// Opens the stage from the stage select and waits until its plates can be rearranged.
+    /// Opens the stage from its page of the stage select and waits until its plates can be rearranged.
     /// </summary>
     public static string Stage(int stage, string prefs = null)
     {
         prefs = Title(prefs ?? Saved(54, new (int, int)[0]));
-        Lines("tap Start", "wait 1", "tap Stage" + stage, "wait 3");
+        Lines("tap Start", "wait 1", "tap Page" + (stage - 1) / 9, "tap Stage" + stage, "wait 3");
         return prefs;
     }
 

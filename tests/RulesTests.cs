@@ -72,10 +72,13 @@ public class ItemTests
             GameObject.Find("Items").transform.Cast<Transform>().Select(t => t.name));
         Assert.Equal(Vector2.zero, Item("Killer").GetComponent<Rigidbody2D>().velocity);
 
-        Play.Lines("tap Go", "wait 2.5");
-        Assert.Equal(new Vector2(-2, 0), Item("Killer").GetComponent<Rigidbody2D>().velocity);
+        Play.Lines("tap Go", "wait 2");
         Assert.True(PlateManager.Instance.PlacedPlates[4].isJacking);
         Assert.True(Item("Jack").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Jack.Work"));
+        // The jack lifts its plate by the body's rise, rounded.
+        Assert.Equal(0.3f, PlateManager.Instance.PlacedPlates[4].transform.position.y, 3);
+        Play.Lines("wait 0.5");
+        Assert.Equal(new Vector2(-2, 0), Item("Killer").GetComponent<Rigidbody2D>().velocity);
 
         Play.Lines("wait 1.5", "touch Killer Ball", "wait 0.1");
         Assert.True(StageManager.Instance.StageState.IsGameover);
@@ -89,8 +92,7 @@ public class ItemTests
         var spring = Item("Spring");
         Play.Lines("tap Go", "wait 6.5");
         Assert.Equal(1f, spring.GetComponent<Rigidbody2D>().gravityScale);
-        Host.BeginContact(spring, PlateManager.Instance.PlacedPlates[2].transform.Find("Plate").gameObject);
-        Play.Lines("wait 0.1");
+        Play.Lines("touch Spring 2 0", "wait 0.1");
         Assert.True(spring.GetComponent<Collider2D>().isTrigger);
         Assert.Equal(0f, spring.GetComponent<Rigidbody2D>().gravityScale);
 

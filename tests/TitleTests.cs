@@ -35,12 +35,16 @@ public class TitleTests
         Play.Title();
         var screen = Play.Lines("key Escape", "show");
         Assert.Contains("button Start off", screen);
+        Assert.Contains("button Quit", screen);
         Assert.Empty(Play.Lines("tap Cancel", "wait 0.5"));
-        Assert.Contains("button Start", Play.Show());
+        screen = Play.Show();
+        Assert.Contains("button Start", screen);
+        Assert.DoesNotContain("sprite Dialog quit_dialog", screen);
         Assert.False(Host.QuitRequested);
 
-        Play.Title();
-        Play.Lines("key Escape", "tap Quit");
+        // It opens again after a cancel, and stays open.
+        Assert.Contains("button Quit", Play.Lines("key Escape", "wait 1", "show"));
+        Play.Lines("tap Quit");
         Assert.True(Host.QuitRequested);
     }
 
@@ -78,21 +82,24 @@ public class TitleTests
     public void StageSelectShowsPagesStarsAndLockedStages()
     {
         Play.Title(Saved((1, 3), (2, 1), (10, 2)));
+        // The suggested stage, 11, is on page 1: its stages only are on screen.
         var screen = Play.Lines("tap Start", "wait 1", "show");
+        Assert.Contains("sprite Page1 pointer_on", screen);
+        Assert.Equal(Enumerable.Range(10, 9).Select(n => "button Stage" + n), screen.Where(l => l.StartsWith("button Stage")));
+        Assert.Equal(2, Stars(screen));
+        Assert.Equal(new[] { "no button Stage26" }, Play.Lines("tap Stage26"));
 
+        screen = Play.Lines("tap Next", "show");
+        Assert.Contains("sprite Page2 pointer_on", screen);
         Assert.Contains("button Stage26", screen);
         Assert.Contains("button Stage27 off", screen);
         Assert.Equal(new[] { "sprite Number clear_26", "sprite Number not_clear" },
             screen.SkipWhile(l => l != "button Stage26").Where(l => l.StartsWith("sprite Number")).Take(2));
-        Assert.Equal(3 + 1 + 2, screen.Count(l => l == "sprite Star1 star" || l == "sprite Star2 star" || l == "sprite Star3 star"));
         Assert.Equal(new[] { "no button Stage27" }, Play.Lines("tap Stage27"));
 
-        // The suggested stage, 11, is on page 1.
-        Assert.Contains("sprite Page1 pointer_on", Play.Show());
-        Play.Lines("tap Next");
-        Assert.Contains("sprite Page2 pointer_on", Play.Show());
-        Play.Lines("tap Next");
-        Assert.Contains("sprite Page0 pointer_on", Play.Show());
+        screen = Play.Lines("tap Next", "show");
+        Assert.Contains("sprite Page0 pointer_on", screen);
+        Assert.Equal(3 + 1, Stars(screen));
         Play.Lines("tap Previous");
         Assert.Contains("sprite Page2 pointer_on", Play.Show());
         Play.Lines("tap Page1");
@@ -100,6 +107,11 @@ public class TitleTests
 
         Play.Lines("key Escape", "wait 1");
         Assert.Contains("button Start", Play.Show());
+    }
+
+    static int Stars(System.Collections.Generic.List<string> screen)
+    {
+        return screen.Count(l => l == "sprite Star1 star" || l == "sprite Star2 star" || l == "sprite Star3 star");
     }
 
     [Fact]

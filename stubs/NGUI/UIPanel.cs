@@ -1,6 +1,6 @@
 // Stand-in for NGUI's layout pieces (UIPanel, UIDrawCall.Clipping, UIGrid, UIScrollView,
 // UICenterOnChild, UIRoot, UIPlayAnimation, UIPlaySound), written for this game. They lay
-// nothing out; they keep the values the game reads, and UICenterOnChild moves the panel's clip.
+// nothing out; they keep the values the game reads, and UICenterOnChild scrolls the panel.
 using UnityEngine;
 
 public class UIDrawCall
@@ -34,7 +34,8 @@ public class UIScrollView : MonoBehaviour
 public class UICenterOnChild : MonoBehaviour
 {
     // Scrolls the nearest panel at or above this object (inactive ones too) so that the target
-    // sits in its centre: the clip offset becomes the target's position in the panel's space.
+    // sits in its centre: the clip offset becomes the target's position in the panel's space, and
+    // the panel moves the other way by as much, which brings the target on screen.
     public void CenterOn(Transform target)
     {
         UIPanel panel = null;
@@ -47,7 +48,9 @@ public class UICenterOnChild : MonoBehaviour
             return;
         }
         Vector3 local = panel.transform.InverseTransformPoint(target.position);
-        panel.clipOffset = new Vector2(local.x, local.y);
+        Vector2 offset = new Vector2(local.x, local.y) - panel.clipOffset;
+        panel.clipOffset += offset;
+        panel.transform.localPosition -= new Vector3(offset.x, offset.y, 0);
     }
 }
 

@@ -28,11 +28,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The screen maps one-to-one onto the world's x and y.
+        /// The screen maps one-to-one onto the world's x and y; the point keeps the camera's depth.
         /// </summary>
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            return new Vector3(position.x, position.y, 0);
+            return new Vector3(position.x, position.y, transform.position.z + position.z);
         }
     }
 
@@ -119,8 +119,10 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Plays clips that the host gives it (a state's length and events); time runs by scaled time
-    /// times speed while enabled, and each event is sent with SendMessage when its time passes.
+    /// Plays clips that the host gives it (a state's length, events and linear keys); time runs by
+    /// scaled time times speed while enabled, each event is sent with SendMessage when its time
+    /// passes, and each key sets its object's local position or scale as the clip plays. As in Unity,
+    /// the animator updates after every script's Update, and a Play takes effect there.
     /// </summary>
     public sealed class Animator : Behaviour
     {
@@ -131,6 +133,26 @@ namespace UnityEngine
             public float length;
             public List<float> times = new List<float>();
             public List<string> methods = new List<string>();
+            public List<Key> keys = new List<Key>();
+
+            /// <summary>
+            /// The local position (or scale) of the object at path ("" for the animator's own) goes
+            /// from one value at one time to another value at a later time.
+            /// </summary>
+            public Clip Key(string path, bool scale, float from, Vector3 fromValue, float to, Vector3 toValue)
+            {
+                keys.Add(new Key { path = path, scale = scale, from = from, fromValue = fromValue, to = to, toValue = toValue });
+                return this;
+            }
+        }
+
+        [Serializable]
+        public class Key
+        {
+            public string path;
+            public bool scale;
+            public float from, to;
+            public Vector3 fromValue, toValue;
         }
 
         public float speed = 1f;
@@ -142,9 +164,11 @@ namespace UnityEngine
 
         [NonSerialized] string mState;
         [NonSerialized] float mTime;
+        [NonSerialized] string mNextState;
+        [NonSerialized] float mNextTime;
         [NonSerialized] readonly HashSet<string> mTriggers = new HashSet<string>();
 
-        public void AddClip(string state, float length, params (float time, string method)[] events)
+        public Clip AddClip(string state, float length, params (float time, string method)[] events)
         {
             var clip = new Clip { state = state, length = length };
             foreach (var e in events)
@@ -153,6 +177,7 @@ namespace UnityEngine
                 clip.methods.Add(e.method);
             }
             clips.Add(clip);
+            return clip;
         }
 
         Clip Current
@@ -162,9 +187,8 @@ namespace UnityEngine
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
         {
-            mState = stateName;
-            var clip = Current;
-            mTime = clip == null ? 0f : normalizedTime * clip.length;
+            mNextState = stateName;
+            mNextTime = normalizedTime;
         }
 
         public void SetTrigger(string name)
@@ -189,12 +213,23 @@ namespace UnityEngine
         {
             if (defaultState != null)
             {
-                Play(defaultState);
+                mState = defaultState;
+                mTime = 0f;
+                mNextState = null;
             }
         }
 
-        void Update()
+        /// <summary>
+        /// The animator's update, run by the engine after every script's Update.
+        /// </summary>
+        internal void Step()
         {
+            if (mNextState != null)
+            {
+                mState = mNextState;
+                mNextState = null;
+                mTime = Current == null ? 0f : mNextTime * Current.length;
+            }
             var clip = Current;
             if (clip == null)
             {
@@ -202,7 +237,20 @@ namespace UnityEngine
             }
             float from = mTime;
             mTime += Time.deltaTime * speed;
-            for (int i = 0; i < clip.times.Count && Current == clip; i++)
+            foreach (var key in clip.keys.Where(k => mTime >= k.from && from <= k.to))
+            {
+                var target = key.path == "" ? transform : transform.Find(key.path);
+                var value = Vector3.Lerp(key.fromValue, key.toValue, (mTime - key.from) / (key.to - key.from));
+                if (key.scale)
+                {
+                    target.localScale = value;
+                }
+                else
+                {
+                    target.localPosition = value;
+                }
+            }
+            for (int i = 0; i < clip.times.Count && mNextState == null; i++)
             {
                 if (clip.times[i] >= from && clip.times[i] < mTime)
                 {

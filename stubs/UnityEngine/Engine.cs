@@ -158,7 +158,8 @@ namespace UnityEngine
             {
                 return;
             }
-            foreach (var o in Tree(g).Where(o => o.activeSelf).ToArray())
+            // The object itself, whose own flag has just changed, and the active objects below it.
+            foreach (var o in Tree(g).Where(o => o == g || o.activeSelf).ToArray())
             {
                 foreach (var c in o.components.ToArray())
                 {
@@ -516,6 +517,14 @@ namespace UnityEngine
                 Time.inFixedStep = false;
             }
             Broadcast("Update");
+            // Animators update after every script's Update.
+            foreach (var animator in ActiveObjects().SelectMany(g => g.components.OfType<Animator>()).ToArray())
+            {
+                if (Live(animator) && animator.awoken && animator.enabled)
+                {
+                    animator.Step();
+                }
+            }
             StepCoroutines(false);
             StepCoroutines(true);
             foreach (var pair in destroys.ToArray())
