@@ -100,8 +100,8 @@ public class CaptionLabelFunction : MonoBehaviour
 		if (mCompleteBlock != null) {
 			mCompleteBlock ();
 			mCompleteBlock = null;
-			mText = null;
 		}
+		mText = null;
 	}
 
 //	是否还在打印文字

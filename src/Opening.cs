@@ -38,6 +38,7 @@ public class Opening : MonoBehaviour {
 		// A click skips the intro only before hiding has begun. Both paths call Finish.
 		if (!mHiding && InputInterface.isClick()) {
 			GetComponent<Animator>().Play("Opening.Hide");
+			mHiding = true;
 			Finish();
 		}
 	}

@@ -47,7 +47,7 @@ public class StageState : StatefulObject
 
     /// <summary>
     /// Registers the state callbacks before anything sets state; Prepare and Replace run every
-    /// frame, Go runs on entry.
+    /// frame, Go every fixed step.
     /// </summary>
     private void Awake()
     {

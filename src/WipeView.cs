@@ -86,6 +86,7 @@ public class WipeView : MonoBehaviour
                 mBase.SetActive(false);
                 mBase.transform.localRotation = Quaternion.identity;
                 mRenderer.material.mainTexture = null;
+                Destroy(mTexture);
                 mTexture = null;
             }
         }

@@ -61,6 +61,16 @@ public class BattleTests
     }
 
     [Fact]
+    public void AClickSkipsTheOpeningOnce()
+    {
+        Play.Title(Play.Saved(26, new (int, int)[0]));
+        Play.Lines("tap Start", "wait 1", "tap Stage3", "wait 0.5", "press 20 5", "release 20 5");
+        Assert.Equal(State.Replace, (State)Current.state);
+        Play.Lines("tap Go", "press 20 5", "release 20 5");
+        Assert.Equal(State.Go, (State)Current.state);
+    }
+
+    [Fact]
     public void DraggingPlatesSwapsThemCountsMovesAndFliesBalloons()
     {
         Play.Stage(3);
@@ -75,6 +85,10 @@ public class BattleTests
         Drag(4, -1);
         Assert.True(GameObject.Find("BlueBalloon").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("ColorBalloon.Fly"));
         Assert.False(GameObject.Find("YellowBalloon").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("ColorBalloon.Fly"));
+
+        // To the right, the neighbour takes the block's first slot.
+        Drag(2, 1);
+        Assert.Equal(new[] { 7, 7, 11, 7, 11, 7, 7, 7, 7, 7 }, PlateManager.Instance.ToArray());
     }
 
     [Fact]

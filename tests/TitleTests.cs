@@ -190,10 +190,12 @@ public class TitleTests
         Play.Lines("tap Start", "wait 1", "tap Stage3", "wait 0.2");
         Assert.True(wipeBase.activeSelf);
         Assert.True(GameObject.Find("WipeView").transform.Find("WipeCamera").gameObject.activeSelf);
-        Assert.NotNull(wipeBase.GetComponent<MeshRenderer>().material.mainTexture);
+        var capture = wipeBase.GetComponent<MeshRenderer>().material.mainTexture;
+        Assert.NotNull(capture);
 
         Play.Lines("wait 0.5");
         Assert.False(wipeBase.activeSelf);
         Assert.Null(wipeBase.GetComponent<MeshRenderer>().material.mainTexture);
+        Assert.True(capture == null);
     }
 }

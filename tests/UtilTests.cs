@@ -45,6 +45,19 @@ public class UtilTests
     }
 
     [Fact]
+    public void CaptionRevealsACharacterAnIntervalAndStopsAtTheEnd()
+    {
+        Play.Start();
+        var caption = Build.Object("Caption").AddComponent<CaptionLabelFunction>();
+        var shown = new List<string>();
+        caption.Initialize("ab", () => { }, shown.Add, null);
+        Host.Run(1f);
+
+        Assert.Equal(new[] { "a", "ab" }, shown);
+        Assert.False(caption.IsCaptioning());
+    }
+
+    [Fact]
     public void ApiLevelComesFromTheSystemAndGatesEveryplay()
     {
         string system = SystemInfo.operatingSystem;
